@@ -535,12 +535,12 @@ namespace UASXYZConverter
                     tempAngle = -(orientation + 90);
                 }
                 //Circularly negative rotation
-                else if (orientation > -180 && orientation <= -270)
+                else if (orientation < -180 && orientation >= -270)
                 {
                     tempAngle = -(270 + orientation);
                 }
                 //Circularly negative rotation
-                else if (orientation > -270 && orientation <= -360)
+                else if (orientation < -270 && orientation >= -360)
                 {
                     tempAngle = -(270 + orientation);
                 }
@@ -682,12 +682,12 @@ namespace UASXYZConverter
                     tempAngle = -(orientation + 90);
                 }
                 //Circularly negative rotation
-                else if (orientation > -180 && orientation <= -270)
+                else if (orientation < -180 && orientation >= -270)
                 {
                     tempAngle = -(270 + orientation);
                 }
                 //Circularly negative rotation
-                else if (orientation > -270 && orientation <= -360)
+                else if (orientation < -270 && orientation >= -360)
                 {
                     tempAngle = -(270 + orientation);
                 }
