@@ -15,7 +15,7 @@ namespace DHI.PFS
     {
         private readonly string _text;
 
-        public PFSParameter(string text)
+        internal PFSParameter(string text)
         {
             _text = text;
         }
@@ -44,8 +44,8 @@ namespace DHI.PFS
 
     public class PFSKeyword
     {
-        public string Name;
-        public List<PFSParameter> Parameters = new List<PFSParameter>();
+        internal string Name;
+        internal List<PFSParameter> Parameters = new List<PFSParameter>();
 
         /// <summary>The n-th value, counted from 1.</summary>
         public PFSParameter GetParameter(int n)
@@ -60,9 +60,9 @@ namespace DHI.PFS
 
     public class PFSSection
     {
-        public string Name;
-        public List<PFSSection> Sections = new List<PFSSection>();
-        public List<PFSKeyword> Keywords = new List<PFSKeyword>();
+        internal string Name;
+        internal List<PFSSection> Sections = new List<PFSSection>();
+        internal List<PFSKeyword> Keywords = new List<PFSKeyword>();
 
         public PFSKeyword GetKeyword(string name)
         {
@@ -91,7 +91,7 @@ namespace DHI.PFS
             return Sections.Count;
         }
 
-        internal PFSSection Nth(List<PFSSection> sections, int n, string name)
+        private PFSSection Nth(List<PFSSection> sections, int n, string name)
         {
             if (n < 1 || n > sections.Count)
             {
