@@ -137,7 +137,7 @@ namespace UASXYZConverter
                     // and the keyword that failed.
                     try
                     {
-                        transect.file_name_dfs = transectIndividualSection.GetKeyword("file_name_dfs").GetParameter(1).ToFileNamePath();
+                        transect.file_name_dfs = transectIndividualSection.GetKeyword("file_name_dfs").GetParameter(1).ToFileNamePath().Trim('|');
                         _logger.Log("           file_name_dfs: " + transect.file_name_dfs);
                     }
                     catch
@@ -282,12 +282,12 @@ namespace UASXYZConverter
                 _logger.LogProgress("MESLBL Transect number");
                 _logger.LogProgress("PROGRE 0");
 
-                // Sized by the list count while the loop runs to number_of_transects. Slots never
-                // filled stay null and are skipped when combining.
+                // Sized by the list count while the loop runs to number_of_transects, at most
+                // the list count. Slots never filled stay null and are skipped when combining.
                 List<XYZClass>[] xyzListBigArray = new List<XYZClass>[dataClass.transectList.Count];
                 bool dfs2Detected = false;
 
-                for (int j = 0; j < dataClass.number_of_transects; j++)
+                for (int j = 0; j < Math.Min(dataClass.number_of_transects, dataClass.transectList.Count); j++)
                 {
                     var xyzList = new List<XYZClass>();
 
@@ -300,8 +300,8 @@ namespace UASXYZConverter
 
                     var dfsUtil = new DfsUtilities();
 
-                    // File names read from the setup may keep their '|' delimiters, which must be
-                    // removed before opening.
+                    // A file name handed in may keep its '|' delimiters, which must be removed
+                    // before opening. ReadPFS already removes them.
                     string filename = dataClass.transectList[j].file_name_dfs.TrimStart('|').TrimEnd('|');
                     _logger.Log("       Reading dfs file: " + filename);
                     dfsUtil.ReadDfsFile(filename);

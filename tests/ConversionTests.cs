@@ -31,12 +31,16 @@ namespace UASXYZConverter.Tests
             AssertRows(new[] { new double[] { 0, 0, 1 }, new double[] { 6, 8, 2 }, new double[] { 12, 16, 3 } }, folder.Rows("t.xyz"));
         }
 
-        [Fact]
-        public void Type0Dfs2CountsLayersUpFromTheBottom()
+        [Theory]
+        [InlineData("|{0}|")]
+        [InlineData("'|{0}|'")] // the name read keeps its bars
+        public void Type0Dfs2CountsLayersUpFromTheBottom(string dfsName)
         {
             var folder = new TestFolder();
             folder.Dfs("t.dfs2", 90, 2, 2);
-            folder.Run(folder.Setup(folder.Transect("t.dfs2", 0, "start_point = 0, 0\nend_point = 3, 4\nbottom_level = -10")));
+            string setup = folder.Setup(folder.Transect("t.dfs2", 0, "start_point = 0, 0\nend_point = 3, 4\nbottom_level = -10"));
+            File.WriteAllText(setup, File.ReadAllText(setup).Replace("|" + folder.File("t.dfs2") + "|", string.Format(dfsName, folder.File("t.dfs2"))));
+            folder.Run(setup);
 
             AssertRows(new[] { new double[] { 0, 0, -6, 3 }, new double[] { 0, 0, -8, 1 }, new double[] { 6, 8, -6, 4 }, new double[] { 6, 8, -8, 2 } },
                 folder.Rows("t.xyz"));
