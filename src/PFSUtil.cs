@@ -295,7 +295,7 @@ namespace UASXYZConverter
                     _logger.LogProgress("MESSAG " + (j + 1) + " / " + dataClass.number_of_transects);
                     // Progress is scaled to 0..1000 after each transect. The first of 4 transects
                     // reports 250.
-                    double progress = ((double)(j + 1) / (double)dataClass.number_of_transects) * 1000;
+                    double progress = (double)(j + 1) / dataClass.number_of_transects * 1000;
                     _logger.LogProgress("PROGRE " + (int)progress);
 
                     var dfsUtil = new DfsUtilities();
@@ -454,7 +454,6 @@ namespace UASXYZConverter
         {
             try
             {
-                int dataNo = 0;
                 for (int k = 0; k < selectedItem.nPointsX; k++)
                 {
                     var length = selectedItem.DX * k;
@@ -479,7 +478,6 @@ namespace UASXYZConverter
                         // is data[12].
                         xyz.value = data[k + ((j - 1) * selectedItem.nPointsX)];
                         xyzList.Add(xyz);
-                        dataNo++;
                     }
                 }
             }
